@@ -328,7 +328,7 @@ namespace Students
         {
             // The five letters are the first letters of the five menu labels, one per row.
             Title = Sys.ClipShortString("СОПИВ", 5);
-            if (e == null)
+            if ((object)e == null)
                 e = new strarr();
             e[1] = "оздание файла";
             e[2] = "ткрытие файла";

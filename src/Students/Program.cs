@@ -1,0 +1,43 @@
+namespace Students
+{
+    public partial class Students
+    {
+        // The five menu labels without their first letters, which are held in Title.
+        public static strarr e;
+
+        public static void Main()
+        {
+            InitializeRuntime();
+            InitializeApp();
+            RunMainLoop();
+        }
+    }
+
+    public sealed partial class strarr
+    {
+        public string[] NullBasedArray;
+    }
+
+    /// <summary>
+    /// One record of the data file: surname, group and three grades.
+    /// </summary>
+    public struct TStudent
+    {
+        public string famil;
+        public string gruppa;
+        public int oc1;
+        public int oc2;
+        public int oc3;
+
+        public void ak()
+        {
+            famil = "";
+            gruppa = "";
+        }
+
+        public void am(TStudent other)
+        {
+            this = other;
+        }
+    }
+}
