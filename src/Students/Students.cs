@@ -98,9 +98,6 @@ namespace Students
                 DrawFrame(2, 10, 77, 15);
                 Sys.Assign(DataFile, FilePath);
                 Sys.Writeln("Введите через Enter фамилию студента его группу и 3 оценки");
-                // Consumes the rest of the current input line so the first surname is not read
-                // from leftover input.
-                Sys.Readln();
                 // Rewrite creates the file or empties an existing one, so every earlier record at
                 // this path is lost.
                 Sys.Rewrite(DataFile);
@@ -216,6 +213,9 @@ namespace Students
             Sys.Writeln("Введите путь к файлу");
             // The path is kept even when no file exists there, so option 1 can create it later.
             Sys.Read(ref FilePath);
+            // Consumes the rest of the path's line, so the next path or surname is not read
+            // from leftover input.
+            Sys.Readln();
             if (Sys.FileExists(FilePath))
                 Sys.Writeln("Путь поставлен");
             else

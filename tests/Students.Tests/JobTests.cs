@@ -64,6 +64,8 @@ namespace Students.Tests
             File.WriteAllText(DataPath, "");
             Assert.Contains("Путь поставлен", Run("4" + DataPath + "\nx5").Output);
             Assert.Contains("Файл не найден или ещё не создан", Run("4" + DataPath + ".missing\nx5").Output);
+            // A second change in the same run reads the new path, not the rest of the first line.
+            Assert.Contains("Путь поставлен", Run("4" + DataPath + ".missing\nx4" + DataPath + "\nx5").Output);
         }
 
         [Fact]
@@ -74,6 +76,8 @@ namespace Students.Tests
             Assert.Equal(2, Count(run.Output, "Введите данные следующего студента"));
             Assert.True(new FileInfo(DataPath).Length > 0);
             Assert.Equal(0, run.ExitCode);
+            // Creating the file a second time in the same run takes the first surname too.
+            Assert.Contains(RimskyRow, Run("4" + DataPath + "\nx1" + Ivanov + "y1" + Rimsky + "y2x5").Output);
         }
 
         [Fact]
