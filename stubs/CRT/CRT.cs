@@ -59,7 +59,13 @@ namespace CRT
         public static char ReadKey()
         {
             if (Console.IsInputRedirected)
-                return (char)Console.In.Read();
+            {
+                int c = Console.In.Read();
+                // At the end of the input no key can come any more, so the program ends.
+                if (c < 0)
+                    Environment.Exit(1);
+                return (char)c;
+            }
             char key = pendingKey;
             if (key != '\0')
             {

@@ -122,6 +122,8 @@ namespace Students.Tests
             var run = Run("5");
             Assert.Contains("5.Выход", run.Output);
             Assert.Equal(0, run.ExitCode);
+            // Input that ends before 5 ends the program, as no key can come any more.
+            Assert.Equal(1, Run("").ExitCode);
         }
     }
 }
