@@ -2,8 +2,8 @@ namespace Students
 {
     public partial class Students
     {
-        // The five menu labels without their first letters, which are held in Title.
-        public static strarr e;
+        // The five menu labels without their first letters, which are held in MenuInitials.
+        public static strarr MenuLabels;
 
         public static void Main()
         {

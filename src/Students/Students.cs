@@ -10,7 +10,7 @@ namespace Students
     public partial class Students
     {
         public const int MenuRowCount = 5;
-        public static string Title;
+        public static string MenuInitials;
         public static int CurrentItem;
         public static char Key;
         public static char ExtendedKey;
@@ -55,31 +55,31 @@ namespace Students
             Crt.ClrScr();
         }
 
-        public static void Menu(string str1, strarr str2, int pozx, int pozy, int wi, int he, int tk, int max)
+        public static void Menu(string initials, strarr labels, int pozx, int pozy, int wi, int he, int current, int max)
         {
             Crt.TextBackground(1);
             Crt.Window(pozx, pozy, pozx + wi, pozy + he);
             Crt.ClrScr();
             for (int a = 1; a <= max; a++)
             {
-                if (a == tk)
+                if (a == current)
                 {
                     Crt.TextBackground(4);
                     Crt.TextColor(14);
-                    // Each row is its number, the first letter from str1 (Title) and the rest of
-                    // the label from str2; str1 is indexed from 0 and str2 from 1.
-                    Sys.Write(new object[] { a, '.', str1[a - 1] });
+                    // Each row is its number, its first letter from initials and the rest of the label
+                    // from labels; initials is indexed from 0 and labels from 1.
+                    Sys.Write(new object[] { a, '.', initials[a - 1] });
                     Crt.TextColor(1);
-                    Sys.Write(str2[a]);
+                    Sys.Write(labels[a]);
                     Sys.writeln();
                 }
                 else
                 {
                     Crt.TextBackground(1);
                     Crt.TextColor(4);
-                    Sys.Write(new object[] { a, '.', str1[a - 1] });
+                    Sys.Write(new object[] { a, '.', initials[a - 1] });
                     Crt.TextColor(14);
-                    Sys.Write(str2[a]);
+                    Sys.Write(labels[a]);
                     Sys.writeln();
                 }
             }
@@ -233,7 +233,7 @@ namespace Students
                 do
                 {
                     // Item labels are passed as a copy, so Menu cannot alter the stored labels.
-                    Menu(Title, e.Clone(), 30, 2, 20, 5, CurrentItem, 5);
+                    Menu(MenuInitials, MenuLabels.Clone(), 30, 2, 20, 5, CurrentItem, 5);
                     Pause(CurrentItem);
                     Key = Crt.ReadKey();
                     // A zero key code means an extended key; its second code comes from a further
@@ -260,7 +260,7 @@ namespace Students
                     {
                         // Each Cyrillic letter, upper or lower case, maps to the digit of the menu
                         // item whose label it begins, since the first letter of every label is
-                        // held in Title rather than in the item text.
+                        // held in MenuInitials rather than in the item text.
                         switch (Key)
                         {
                             case '\u0421':
@@ -327,14 +327,14 @@ namespace Students
         public static void InitializeApp()
         {
             // The five letters are the first letters of the five menu labels, one per row.
-            Title = Sys.ClipShortString("СОПИВ", 5);
-            if ((object)e == null)
-                e = new strarr();
-            e[1] = "оздание файла";
-            e[2] = "ткрытие файла";
-            e[3] = "оказ отличников";
-            e[4] = "зменить путь";
-            e[5] = "ыход";
+            MenuInitials = Sys.ClipShortString("СОПИВ", 5);
+            if ((object)MenuLabels == null)
+                MenuLabels = new strarr();
+            MenuLabels[1] = "оздание файла";
+            MenuLabels[2] = "ткрытие файла";
+            MenuLabels[3] = "оказ отличников";
+            MenuLabels[4] = "зменить путь";
+            MenuLabels[5] = "ыход";
             FieldLengths = new int[] { 25, 6 };
             // Record size is 33 and the string field lengths are 25 and 6; these values have to
             // match TStudent, or records will be read at the wrong offsets.
