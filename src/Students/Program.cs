@@ -29,13 +29,13 @@ namespace Students
         public int oc2;
         public int oc3;
 
-        public void ak()
+        public void Init()
         {
             famil = "";
             gruppa = "";
         }
 
-        public void am(TStudent other)
+        public void Assign(TStudent other)
         {
             this = other;
         }

@@ -142,7 +142,7 @@ namespace Students
                 Sys.Writeln("Фамилия:                Группа: Оц1 Оц2 Оц3");
                 while (!Sys.Eof(DataFile))
                 {
-                    CurrentStudent.am((TStudent)Sys.TypedFileRead(DataFile));
+                    CurrentStudent.Assign((TStudent)Sys.TypedFileRead(DataFile));
                     Sys.Write(CurrentStudent.famil);
                     // Byte 0 of the short string holds its length, so a 10-letter surname gets 15
                     // spaces and the group column always starts at the same place; the result is
@@ -178,7 +178,7 @@ namespace Students
             Sys.Writeln("Фамилия:                Группа: Оц1 Оц2 Оц3");
             while (!Sys.Eof(DataFile))
             {
-                CurrentStudent.am((TStudent)Sys.TypedFileRead(DataFile));
+                CurrentStudent.Assign((TStudent)Sys.TypedFileRead(DataFile));
                 // A student is listed only when all three grades equal 5.
                 if (CurrentStudent.oc1 == 5 && CurrentStudent.oc2 == 5 && CurrentStudent.oc3 == 5)
                 {
@@ -317,10 +317,10 @@ namespace Students
                 Sys.IsConsoleApplication = true;
                 Sys.__CONFIG__.Add("locale", "ru");
                 Sys.__CONFIG__.Add("full_locale", "ru-RU");
-                PABCSystem_implementation______.PABCSystem_implementation______.ap();
-                PABCExtensions_implementation______.PABCExtensions_implementation______.ar();
-                __RunMode_implementation______.__RunMode_implementation______.at();
-                CRT_implementation______.CRT_implementation______.au();
+                PABCSystem_implementation______.PABCSystem_implementation______.Initialize();
+                PABCExtensions_implementation______.PABCExtensions_implementation______.Initialize();
+                __RunMode_implementation______.__RunMode_implementation______.Initialize();
+                CRT_implementation______.CRT_implementation______.Initialize();
             }
         }
 
@@ -339,7 +339,7 @@ namespace Students
             // Record size is 33 and the string field lengths are 25 and 6; these values have to
             // match TStudent, or records will be read at the wrong offsets.
             Sys.TypedFileInit(ref DataFile, typeof(TStudent), 33, FieldLengths);
-            CurrentStudent.ak();
+            CurrentStudent.Init();
             // An empty path means none is set yet; creating a file checks for exactly this value.
             FilePath = "";
         }

@@ -190,7 +190,7 @@ namespace CRT_implementation______
 {
     public static class CRT_implementation______
     {
-        public static void au()
+        public static void Initialize()
         {
             CRT.CRT.Window(1, 1, 80, 25);
             PABCSystem.PABCSystem.CurrentIOSystem = new CRT.CrtIOSystem();

@@ -234,7 +234,7 @@ namespace PABCSystem_implementation______
 {
     public static class PABCSystem_implementation______
     {
-        public static void ap()
+        public static void Initialize()
         {
             PABCSystem.PABCSystem.CurrentIOSystem = new PABCSystem.ConsoleIOSystem();
         }
@@ -246,7 +246,7 @@ namespace PABCExtensions_implementation______
     public static class PABCExtensions_implementation______
     {
         // Nothing of this unit is used by the program.
-        public static void ar()
+        public static void Initialize()
         {
         }
     }
@@ -257,7 +257,7 @@ namespace __RunMode_implementation______
     public static class __RunMode_implementation______
     {
         // Nothing of this unit is used by the program.
-        public static void at()
+        public static void Initialize()
         {
         }
     }
