@@ -233,7 +233,7 @@ namespace Students
                 do
                 {
                     // Item labels are passed as a copy, so Menu cannot alter the stored labels.
-                    Menu(MenuInitials, MenuLabels.Clone(), 30, 2, 20, 5, CurrentItem, 5);
+                    Menu(MenuInitials, MenuLabels.Clone(), 30, 2, 20, 5, CurrentItem, MenuRowCount);
                     Pause(CurrentItem);
                     Key = Crt.ReadKey();
                     // A zero key code means an extended key; its second code comes from a further
@@ -245,14 +245,14 @@ namespace Students
                         {
                             case 38:
                                 // Moves the highlight up one row with wrap-around over five items:
-                                // from 1, (1 + 5 - 2) % 5 + 1 gives 5; from 3 it gives 2. Adding 5
-                                // keeps the left operand non-negative before the modulo.
-                                CurrentItem = (CurrentItem + 5 - 2) % 5 + 1;
+                                // from 1, (1 + 5 - 2) % 5 + 1 gives 5; from 3 it gives 2. Adding the row
+                                // count keeps the left operand non-negative before the modulo.
+                                CurrentItem = (CurrentItem + MenuRowCount - 2) % MenuRowCount + 1;
                                 break;
                             case 40:
                                 // Moves the highlight down one row with wrap-around: from 5, 5 % 5
                                 // + 1 gives 1; from 2 it gives 3.
-                                CurrentItem = CurrentItem % 5 + 1;
+                                CurrentItem = CurrentItem % MenuRowCount + 1;
                                 break;
                         }
                     }
