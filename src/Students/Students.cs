@@ -68,19 +68,19 @@ namespace Students
                     Crt.TextColor(14);
                     // Each row is its number, its first letter from initials and the rest of the label
                     // from labels; initials is indexed from 0 and labels from 1.
-                    Sys.Write(new object[] { a, '.', initials[a - 1] });
+                    Sys.Write(a, '.', initials[a - 1]);
                     Crt.TextColor(1);
                     Sys.Write(labels[a]);
-                    Sys.writeln();
+                    Sys.Writeln();
                 }
                 else
                 {
                     Crt.TextBackground(1);
                     Crt.TextColor(4);
-                    Sys.Write(new object[] { a, '.', initials[a - 1] });
+                    Sys.Write(a, '.', initials[a - 1]);
                     Crt.TextColor(14);
                     Sys.Write(labels[a]);
-                    Sys.writeln();
+                    Sys.Writeln();
                 }
             }
         }
@@ -116,7 +116,7 @@ namespace Students
                     Sys.Readln();
                     Sys.Read(ref CurrentStudent.oc3);
                     Sys.Readln();
-                    Sys.Write(DataFile, new object[] { CurrentStudent });
+                    Sys.Write(DataFile, CurrentStudent);
                     Sys.Writeln("Выйти?");
                     answer = Crt.ReadKey();
                 }
@@ -150,13 +150,11 @@ namespace Students
                     int c = 25 - Sys.Ord(Sys.GetCharInShortString(CurrentStudent.famil, 0, 25));
                     for (int a = 1; a <= c; a++)
                         Sys.Write(' ');
-                    Sys.writeln(new object[]
-                    {
+                    Sys.Writeln(
                         Sys.FormatValue(CurrentStudent.gruppa, 6),
                         Sys.FormatValue(CurrentStudent.oc1, 4),
                         Sys.FormatValue(CurrentStudent.oc2, 4),
-                        Sys.FormatValue(CurrentStudent.oc3, 4)
-                    });
+                        Sys.FormatValue(CurrentStudent.oc3, 4));
                 }
                 Sys.Close(DataFile);
                 Sys.Writeln("Нажмите любую клавишу");
@@ -188,13 +186,11 @@ namespace Students
                     int c = 25 - Sys.Ord(Sys.GetCharInShortString(CurrentStudent.famil, 0, 25));
                     for (int a = 1; a <= c; a++)
                         Sys.Write(' ');
-                    Sys.writeln(new object[]
-                    {
+                    Sys.Writeln(
                         Sys.FormatValue(CurrentStudent.gruppa, 6),
                         Sys.FormatValue(CurrentStudent.oc1, 4),
                         Sys.FormatValue(CurrentStudent.oc2, 4),
-                        Sys.FormatValue(CurrentStudent.oc3, 4)
-                    });
+                        Sys.FormatValue(CurrentStudent.oc3, 4));
                 }
             }
             Sys.Close(DataFile);

@@ -26,11 +26,6 @@ namespace PABCSystem
             CurrentIOSystem.writeln();
         }
 
-        public static void writeln(params object[] args)
-        {
-            Writeln(args);
-        }
-
         public static void Readln()
         {
             CurrentIOSystem.readln();
