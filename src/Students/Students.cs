@@ -16,7 +16,6 @@ namespace Students
         public static char ExtendedKey;
         public static PABCSystem.TypedFile DataFile;
         public static int[] FieldLengths;
-        public static int[] IntBuffer;
         public static TStudent CurrentStudent;
         public static string FilePath;
         public static bool IsInitialized;
