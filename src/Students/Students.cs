@@ -240,8 +240,8 @@ namespace Students
                         {
                             case 38:
                                 // Moves the highlight up one row with wrap-around over five items:
-                                // from 1, (1 + 5 - 2) % 5 + 1 gives 5; from 3 it gives 2. Adding the row
-                                // count keeps the left operand non-negative before the modulo.
+                                // from 1, (1 + 5 - 2) % 5 + 1 gives 5; from 3 it gives 2. Adding 5
+                                // keeps the left operand non-negative before the modulo.
                                 CurrentItem = (CurrentItem + MenuRowCount - 2) % MenuRowCount + 1;
                                 break;
                             case 40:
