@@ -65,8 +65,8 @@ namespace Students
                 {
                     Crt.TextBackground(4);
                     Crt.TextColor(14);
-                    // Each row is its number, its first letter from initials and the rest of the label
-                    // from labels; initials is indexed from 0 and labels from 1.
+                    // Each row is its number, its first letter from initials and the rest of the
+                    // label from labels; initials is indexed from 0 and labels from 1.
                     Sys.Write(a, '.', initials[a - 1]);
                     Crt.TextColor(1);
                     Sys.Write(labels[a]);
